@@ -1,0 +1,26 @@
+namespace KactusDiscovery {
+	using System;
+	
+	
+	/// <summary>
+	/// Builds a session channel to one service of the application server. valueA is the server's
+	/// base address and valueB the service's name under it. Nothing is opened here: a server that
+	/// is not there shows up on the first call.
+	/// </summary>
+	public class ServiceWrapper<T> {
+		
+		private T channel;
+		
+		public ServiceWrapper(string valueA, string valueB) {
+			System.ServiceModel.NetTcpBinding binding = new System.ServiceModel.NetTcpBinding(System.ServiceModel.SecurityMode.None);
+			System.ServiceModel.EndpointAddress address = new System.ServiceModel.EndpointAddress(new System.Uri(new System.Uri(valueA), valueB));
+			this.channel = new System.ServiceModel.ChannelFactory<T>(binding, address).CreateChannel();
+		}
+		
+		public T Channel {
+			get {
+				return this.channel;
+			}
+		}
+	}
+}
