@@ -1,0 +1,82 @@
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+namespace KNmPsnieBD.Tests {
+	
+	
+	/// <summary>
+	/// Runs the built stand-in server under mono on a free loopback port, with the user ana:secret.
+	/// </summary>
+	public sealed class StandInServer : System.IDisposable {
+		
+		public readonly string BaseAddress = "net.tcp://localhost:" + StandInServer.FreePort() + "/";
+		
+		public readonly System.Collections.Generic.List<string> Log = new System.Collections.Generic.List<string>();
+		
+		private System.Diagnostics.Process process;
+		
+		public StandInServer() {
+			this.Start();
+		}
+		
+		public static int FreePort() {
+			System.Net.Sockets.TcpListener listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+			listener.Start();
+			int port = ((System.Net.IPEndPoint)(listener.LocalEndpoint)).Port;
+			listener.Stop();
+			return port;
+		}
+		
+		public KNmPsnieBD.KNmPsnie Bridge(bool login) {
+			KNmPsnieBD.KNmPsnie bridge = new KNmPsnieBD.KNmPsnie();
+			bridge.Set_Appserver(this.BaseAddress, "KNmPsnie");
+			object dataOut;
+			string error;
+			if ((login && (bridge.ProgramLogin(new object[] { "ana", "secret" }, out dataOut, out error) != 0))) {
+				throw new System.InvalidOperationException(error);
+			}
+			return bridge;
+		}
+		
+		public void Start() {
+			string configuration = new System.IO.DirectoryInfo(System.AppContext.BaseDirectory).Parent.Name;
+			string exe = System.IO.Path.GetFullPath(System.IO.Path.Combine(System.AppContext.BaseDirectory, "../../../../../stubs/PsnieServer/bin", configuration, "net48/PsnieServer.exe"));
+			System.Diagnostics.ProcessStartInfo info = new System.Diagnostics.ProcessStartInfo("mono", exe + " " + this.BaseAddress + "KNmPsnie ana:secret");
+			info.RedirectStandardInput = true;
+			info.RedirectStandardOutput = true;
+			lock (this.Log) {
+				this.Log.Clear();
+			}
+			this.process = System.Diagnostics.Process.Start(info);
+			this.process.OutputDataReceived += (sender, e) => {
+				lock (this.Log) {
+					if ((e.Data != null)) {
+						this.Log.Add(e.Data);
+					}
+				}
+			};
+			this.process.BeginOutputReadLine();
+			System.DateTime deadline = System.DateTime.Now.AddSeconds(30);
+			while (!this.Logged("listening on ")) {
+				if (((System.DateTime.Now > deadline) || this.process.HasExited)) {
+					throw new System.InvalidOperationException("the stand-in server did not start: " + exe);
+				}
+				System.Threading.Thread.Sleep(50);
+			}
+		}
+		
+		public bool Logged(string line) {
+			lock (this.Log) {
+				return this.Log.Exists((logged) => logged.StartsWith(line));
+			}
+		}
+		
+		public void Stop() {
+			this.process.Kill();
+			this.process.WaitForExit();
+		}
+		
+		public void Dispose() {
+			this.Stop();
+		}
+	}
+}
