@@ -55,19 +55,26 @@ namespace KNmPsnieBD.Tests {
 				}
 			};
 			this.process.BeginOutputReadLine();
-			System.DateTime deadline = System.DateTime.Now.AddSeconds(30);
-			while (!this.Logged("listening on ")) {
-				if (((System.DateTime.Now > deadline) || this.process.HasExited)) {
-					throw new System.InvalidOperationException("the stand-in server did not start: " + exe);
-				}
-				System.Threading.Thread.Sleep(50);
+			if (!this.Logged("listening on ")) {
+				throw new System.InvalidOperationException("the stand-in server did not start: " + exe);
 			}
 		}
 		
+		/// <summary>
+		/// Waits up to 30 seconds for a line that starts with the given text: the server's output
+		/// arrives on another thread.
+		/// </summary>
 		public bool Logged(string line) {
-			lock (this.Log) {
-				return this.Log.Exists((logged) => logged.StartsWith(line));
+			System.DateTime deadline = System.DateTime.Now.AddSeconds(30);
+			while (((System.DateTime.Now < deadline) && !this.process.HasExited)) {
+				lock (this.Log) {
+					if (this.Log.Exists((logged) => logged.StartsWith(line))) {
+						return true;
+					}
+				}
+				System.Threading.Thread.Sleep(50);
 			}
+			return false;
 		}
 		
 		public void Stop() {
