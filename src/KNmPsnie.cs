@@ -43,24 +43,28 @@ namespace KNmPsnieBD {
 		
 		/// <summary>
 		/// Rebuilds the channel from the stored endpoint values and replays the stored login. A
-		/// login result of 1 becomes a COMException carrying the server's error text. Any other
-		/// result is accepted, including the 0 that ProgramLogin returns when the login call itself
-		/// loses the connection.
+		/// login result of 1 becomes a COMException carrying the server's error text, and so does a
+		/// login call that itself loses the connection (ProgramLogin then gives the output 0), as
+		/// the retry that follows runs outside any try. Any other result is accepted.
 		/// </summary>
 		private void InicializaServer() {
 			this.Set_Appserver(this.g_valueA, this.g_valueB);
-			if ((this.ProgramLogin(this.g_data_in, out this.g_data_out, out this.g_Txterror) == 1)) {
+			if (((this.ProgramLogin(this.g_data_in, out this.g_data_out, out this.g_Txterror) == 1) 
+						|| (this.g_data_out is int))) {
 				throw new System.Runtime.InteropServices.COMException(this.g_Txterror);
 			}
 		}
 		
 		/// <summary>
 		/// The values are stored before the channel is built so that InicializaServer can rebuild
-		/// it later. Each call replaces the current channel without closing it.
+		/// it later. Each call aborts the current channel, which may be faulted, before replacing it.
 		/// </summary>
 		public void Set_Appserver(string valueA, string valueB) {
 			this.g_valueA = valueA;
 			this.g_valueB = valueB;
+			if ((this.com != null)) {
+				((System.ServiceModel.IClientChannel)(this.com)).Abort();
+			}
 			KactusDiscovery.ServiceWrapper<KNmPsnieBD.ServiceReference.IPsnieService> wrapper = new KactusDiscovery.ServiceWrapper<KNmPsnieBD.ServiceReference.IPsnieService>(valueA, valueB);
 			this.com = wrapper.Channel;
 		}
@@ -86,13 +90,8 @@ namespace KNmPsnieBD {
 				}
 				return result;
 			}
-			catch (System.TimeoutException) {
-				this.InicializaServer();
-				object result = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-				if ((result == null)) {
-					return System.DBNull.Value;
-				}
-				return result;
+			catch (System.TimeoutException e) {
+				throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + Message);
 			}
 			catch (System.Exception e) {
 				throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + e.Message);
@@ -147,18 +146,18 @@ namespace KNmPsnieBD {
 		}
 		
 		public object AS_DataRequest(string ProviderName, object Data) {
-			object[] pData;
+			object[] pData = null;
 			// DBNull becomes the one-element array [""]. Any other value must already be an
 			// object[], or the cast throws InvalidCastException, which then becomes a
 			// COMException.
-			if ((Data is System.DBNull)) {
-				pData = new object[1];
-				pData[0] = "";
-			}
-			else {
-				pData = ((object[])(Data));
-			}
 			try {
+				if ((Data is System.DBNull)) {
+					pData = new object[1];
+					pData[0] = "";
+				}
+				else {
+					pData = ((object[])(Data));
+				}
 				return this.com.AS_DataRequest(ProviderName, pData);
 			}
 			catch (System.ServiceModel.FaultException e) {
@@ -287,14 +286,14 @@ namespace KNmPsnieBD {
 		/// </summary>
 		public int Generic(object pDataIN, out object pDataOUT) {
 			object[] p_DataIN;
-			if ((pDataIN is System.DBNull)) {
-				p_DataIN = new object[1];
-				p_DataIN[0] = "";
-			}
-			else {
-				p_DataIN = ((object[])(pDataIN));
-			}
 			try {
+				if ((pDataIN is System.DBNull)) {
+					p_DataIN = new object[1];
+					p_DataIN[0] = "";
+				}
+				else {
+					p_DataIN = ((object[])(pDataIN));
+				}
 				object[] pDataOut;
 				int result = this.com.Generic(p_DataIN, out pDataOut);
 				pDataOUT = pDataOut;
@@ -412,8 +411,9 @@ namespace KNmPsnieBD {
 		}
 		
 		/// <summary>
-		/// The payload is cast again on retry. After a dropped connection or timeout, the statement
-		/// is sent a second time once the session has been logged in again.
+		/// The payload is cast again on retry. After a dropped connection, the statement is sent a
+		/// second time once the session has been logged in again. A timeout is not retried, since
+		/// the server may already have run the statement.
 		/// </summary>
 		public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError) {
 			try {
@@ -438,15 +438,8 @@ namespace KNmPsnieBD {
 				pDataOUT = p_DataOUT;
 				return result;
 			}
-			catch (System.TimeoutException) {
-				this.InicializaServer();
-				object[] p_DataIN;
-				object[] p_DataOUT;
-				int result;
-				p_DataIN = ((object[])(pDataIN));
-				result = this.com.EjecutarSQL(p_DataIN, out p_DataOUT, out pStError);
-				pDataOUT = p_DataOUT;
-				return result;
+			catch (System.TimeoutException e) {
+				throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + "  " + Message);
 			}
 			catch (System.Exception e) {
 				throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + "  " + e.Message);

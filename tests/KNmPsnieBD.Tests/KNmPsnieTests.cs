@@ -126,7 +126,8 @@ namespace KNmPsnieBD.Tests {
 	}
 	
 	/// <summary>
-	/// Runs against a server of its own, which it stops and starts again on the same address.
+	/// Each test runs against a server of its own, which it stops and starts again on the same
+	/// address or reaches through a Relay.
 	/// </summary>
 	public class ReconnectTests {
 		
@@ -148,6 +149,34 @@ namespace KNmPsnieBD.Tests {
 				server.Start();
 				Xunit.Assert.Equal(0, bridge.EjecutarSQL(new object[] { "select 1" }, out dataOut, out error));
 				Xunit.Assert.Equal(new object[] { "ana", "", "select 1" }, dataOut);
+			}
+		}
+		
+		[Xunit.Fact]
+		public void WritesThatTimeOutAfterReachingTheServerAreNotSentAgain() {
+			using (KNmPsnieBD.Tests.StandInServer server = new KNmPsnieBD.Tests.StandInServer()) {
+				KNmPsnieBD.Tests.Relay relay = new KNmPsnieBD.Tests.Relay(server.BaseAddress);
+				KNmPsnieBD.KNmPsnie bridge = new KNmPsnieBD.KNmPsnie();
+				object dataOut;
+				string error;
+				int count;
+				object owner = "";
+				// A fresh logged-in channel whose calls time out after two seconds, not one minute: the
+				// bridge has no setting for it, so the test reaches its channel.
+				System.Action connect = () => {
+					bridge.Set_Appserver(relay.BaseAddress, "KNmPsnie");
+					Xunit.Assert.Equal(0, bridge.ProgramLogin(new object[] { "ana", "secret" }, out dataOut, out error));
+					((System.ServiceModel.IContextChannel)(typeof(KNmPsnieBD.KNmPsnie).GetField("com", (System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)).GetValue(bridge))).OperationTimeout = System.TimeSpan.FromSeconds(2);
+					relay.Held = true;
+				};
+				connect();
+				Xunit.Assert.StartsWith("System.TimeoutException  El tiempo", Xunit.Assert.Throws<System.Runtime.InteropServices.COMException>(() => bridge.EjecutarSQL(new object[] { "insert" }, out dataOut, out error)).Message);
+				relay.Held = false;
+				connect();
+				Xunit.Assert.StartsWith("System.TimeoutExceptionEl tiempo", Xunit.Assert.Throws<System.Runtime.InteropServices.COMException>(() => bridge.AS_ApplyUpdates("clientes", "delta", 0, out count, ref owner)).Message);
+				relay.Held = false;
+				Xunit.Assert.Equal(0, bridge.EjecutarSQL(new object[] { "select 1" }, out dataOut, out error));
+				Xunit.Assert.True(server.Logged("AS_ApplyUpdates clientes"));
 			}
 		}
 	}

@@ -86,4 +86,52 @@ namespace KNmPsnieBD.Tests {
 			this.Stop();
 		}
 	}
+	
+	/// <summary>
+	/// Passes loopback connections on to a server's port, putting the server's port in place of
+	/// its own in what the client sends, as the server takes only messages sent to its address.
+	/// While Held is set it drops the server's replies, so a call runs on the server and then times
+	/// out on the client. Both ports come from FreePort, so they have the same number of digits.
+	/// </summary>
+	public sealed class Relay {
+		
+		public readonly string BaseAddress = "net.tcp://localhost:" + KNmPsnieBD.Tests.StandInServer.FreePort() + "/";
+		
+		public volatile bool Held;
+		
+		private byte[] ownPort;
+		
+		private byte[] serverPort;
+		
+		public Relay(string serverAddress) {
+			int port = new System.Uri(serverAddress).Port;
+			System.Net.Sockets.TcpListener listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, new System.Uri(this.BaseAddress).Port);
+			listener.Start();
+			this.ownPort = System.Text.Encoding.ASCII.GetBytes(":" + new System.Uri(this.BaseAddress).Port + "/");
+			this.serverPort = System.Text.Encoding.ASCII.GetBytes(":" + port + "/");
+			System.Threading.Tasks.Task.Run(() => {
+				while (true) {
+					System.Net.Sockets.NetworkStream client = listener.AcceptTcpClient().GetStream();
+					System.Net.Sockets.NetworkStream server = new System.Net.Sockets.TcpClient("localhost", port).GetStream();
+					System.Threading.Tasks.Task.Run(() => this.Pump(client, server, false));
+					System.Threading.Tasks.Task.Run(() => this.Pump(server, client, true));
+				}
+			});
+		}
+		
+		private void Pump(System.Net.Sockets.NetworkStream from, System.Net.Sockets.NetworkStream to, bool replies) {
+			byte[] buffer = new byte[65536];
+			int read;
+			while (((read = from.Read(buffer, 0, buffer.Length)) > 0)) {
+				for (int i = 0; (!replies && ((i + this.ownPort.Length) <= read)); i++) {
+					if (System.MemoryExtensions.SequenceEqual(new System.ReadOnlySpan<byte>(buffer, i, this.ownPort.Length), this.ownPort)) {
+						this.serverPort.CopyTo(buffer, i);
+					}
+				}
+				if (!(replies && this.Held)) {
+					to.Write(buffer, 0, read);
+				}
+			}
+		}
+	}
 }
