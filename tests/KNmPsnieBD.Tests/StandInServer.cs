@@ -91,11 +91,11 @@ namespace KNmPsnieBD.Tests {
 	/// Passes loopback connections on to a server's port, putting the server's port in place of
 	/// its own in what the client sends, as the server takes only messages sent to its address.
 	/// While Held is set it drops the server's replies, so a call runs on the server and then times
-	/// out on the client. Both ports come from FreePort, so they have the same number of digits.
+	/// out on the client. Both ports are ephemeral ones, so they have the same number of digits.
 	/// </summary>
 	public sealed class Relay {
 		
-		public readonly string BaseAddress = "net.tcp://localhost:" + KNmPsnieBD.Tests.StandInServer.FreePort() + "/";
+		public readonly string BaseAddress;
 		
 		public volatile bool Held;
 		
@@ -105,9 +105,11 @@ namespace KNmPsnieBD.Tests {
 		
 		public Relay(string serverAddress) {
 			int port = new System.Uri(serverAddress).Port;
-			System.Net.Sockets.TcpListener listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, new System.Uri(this.BaseAddress).Port);
+			System.Net.Sockets.TcpListener listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
 			listener.Start();
-			this.ownPort = System.Text.Encoding.ASCII.GetBytes(":" + new System.Uri(this.BaseAddress).Port + "/");
+			int own = ((System.Net.IPEndPoint)(listener.LocalEndpoint)).Port;
+			this.BaseAddress = "net.tcp://localhost:" + own + "/";
+			this.ownPort = System.Text.Encoding.ASCII.GetBytes(":" + own + "/");
 			this.serverPort = System.Text.Encoding.ASCII.GetBytes(":" + port + "/");
 			System.Threading.Tasks.Task.Run(() => {
 				while (true) {
@@ -123,14 +125,18 @@ namespace KNmPsnieBD.Tests {
 			byte[] buffer = new byte[65536];
 			int read;
 			while (((read = from.Read(buffer, 0, buffer.Length)) > 0)) {
-				for (int i = 0; (!replies && ((i + this.ownPort.Length) <= read)); i++) {
+				if (replies) {
+					if (!this.Held) {
+						to.Write(buffer, 0, read);
+					}
+					continue;
+				}
+				for (int i = 0; ((i + this.ownPort.Length) <= read); i++) {
 					if (System.MemoryExtensions.SequenceEqual(new System.ReadOnlySpan<byte>(buffer, i, this.ownPort.Length), this.ownPort)) {
 						this.serverPort.CopyTo(buffer, i);
 					}
 				}
-				if (!(replies && this.Held)) {
-					to.Write(buffer, 0, read);
-				}
+				to.Write(buffer, 0, read);
 			}
 		}
 	}
