@@ -459,7 +459,7 @@ namespace KNmPsnieBD {
 					((System.ServiceModel.IClientChannel)(this.com)).Abort();
 				}
 				else {
-					((System.ServiceModel.ICommunicationObject)(((System.ServiceModel.IClientChannel)(this.com)))).Close();
+					((System.ServiceModel.IClientChannel)(this.com)).Close();
 				}
 			}
 		}
