@@ -108,10 +108,8 @@ namespace KNmPsnieBD {
 				Params = "";
 			}
 			object[] p_Params;
-			// The DBNull test here can never be true, because DBNull is not an array. Anything
-			// that is not an array, such as a single value, is wrapped as p_Params[0].
-			if (((Params is object[]) 
-						&& !(Params is System.DBNull))) {
+			// Anything that is not an array, such as a single value, is wrapped as p_Params[0].
+			if ((Params is object[])) {
 				p_Params = ((object[])(Params));
 			}
 			else {
