@@ -292,9 +292,9 @@ namespace KNmPsnieBD {
 				else {
 					p_DataIN = ((object[])(pDataIN));
 				}
-				object[] pDataOut;
-				int result = this.com.Generic(p_DataIN, out pDataOut);
-				pDataOUT = pDataOut;
+				object[] p_DataOUT;
+				int result = this.com.Generic(p_DataIN, out p_DataOUT);
+				pDataOUT = p_DataOUT;
 				return result;
 			}
 			catch (System.ServiceModel.FaultException e) {
@@ -349,9 +349,8 @@ namespace KNmPsnieBD {
 		
 		public void BuscarPathProgramaArreglo(object pArrPrograma, string pStParams, string pStTipUsua, string pStCodUsua, out object pDataOUT) {
 			try {
-				object[] pArrPrograma2 = ((object[])(pArrPrograma));
 				object[] arrPath;
-				this.com.BuscarPathProgramaArreglo(pArrPrograma2, pStParams, pStTipUsua, pStCodUsua, out arrPath);
+				this.com.BuscarPathProgramaArreglo(((object[])(pArrPrograma)), pStParams, pStTipUsua, pStCodUsua, out arrPath);
 				pDataOUT = arrPath;
 			}
 			catch (System.ServiceModel.FaultException Fault2) {
@@ -370,10 +369,7 @@ namespace KNmPsnieBD {
 		
 		public int GenerarRMT(object pDataIN) {
 			try {
-				object[] pDataIn2 = ((object[])(pDataIN));
-				int result;
-				result = this.com.GenerarRMT(pDataIn2);
-				return result;
+				return this.com.GenerarRMT(((object[])(pDataIN)));
 			}
 			catch (System.ServiceModel.FaultException Fault2) {
 				throw new System.Runtime.InteropServices.COMException(Fault2.Message);
@@ -391,8 +387,7 @@ namespace KNmPsnieBD {
 		
 		public void AsignaEmpresa(object pDataIN) {
 			try {
-				object[] pDataIn = ((object[])(pDataIN));
-				this.com.AsignaEmpresa(pDataIn);
+				this.com.AsignaEmpresa(((object[])(pDataIN)));
 			}
 			catch (System.ServiceModel.FaultException Fault2) {
 				throw new System.Runtime.InteropServices.COMException(Fault2.Message);
