@@ -28,9 +28,9 @@ namespace KNmPsnieBD {
 		
 		private string g_Txterror;
 		
-		private string g_valueA;
+		private string g_baseAddress;
 		
-		private string g_valueB;
+		private string g_serviceName;
 		
 		/// <summary>
 		/// Text sent to the client when a connection or timeout error is not retried. It goes after
@@ -48,7 +48,7 @@ namespace KNmPsnieBD {
 		/// the retry that follows runs outside any try. Any other result is accepted.
 		/// </summary>
 		private void InicializaServer() {
-			this.Set_Appserver(this.g_valueA, this.g_valueB);
+			this.Set_Appserver(this.g_baseAddress, this.g_serviceName);
 			if (((this.ProgramLogin(this.g_data_in, out this.g_data_out, out this.g_Txterror) == 1) 
 						|| (this.g_data_out is int))) {
 				throw new System.Runtime.InteropServices.COMException(this.g_Txterror);
@@ -58,10 +58,11 @@ namespace KNmPsnieBD {
 		/// <summary>
 		/// The values are stored before the channel is built so that InicializaServer can rebuild
 		/// it later. Each call aborts the current channel, which may be faulted, before replacing it.
+		/// valueA is the server's base address and valueB the service's name under it.
 		/// </summary>
 		public void Set_Appserver(string valueA, string valueB) {
-			this.g_valueA = valueA;
-			this.g_valueB = valueB;
+			this.g_baseAddress = valueA;
+			this.g_serviceName = valueB;
 			if ((this.com != null)) {
 				((System.ServiceModel.IClientChannel)(this.com)).Abort();
 			}

@@ -3,17 +3,16 @@ namespace KactusDiscovery {
 	
 	
 	/// <summary>
-	/// Builds a session channel to one service of the application server. valueA is the server's
-	/// base address and valueB the service's name under it. Nothing is opened here: a server that
-	/// is not there shows up on the first call.
+	/// Builds a session channel to one service of the application server, at serviceName under
+	/// baseAddress. Nothing is opened here: a server that is not there shows up on the first call.
 	/// </summary>
 	public class ServiceWrapper<T> {
 		
 		private T channel;
 		
-		public ServiceWrapper(string valueA, string valueB) {
+		public ServiceWrapper(string baseAddress, string serviceName) {
 			System.ServiceModel.NetTcpBinding binding = new System.ServiceModel.NetTcpBinding(System.ServiceModel.SecurityMode.None);
-			System.ServiceModel.EndpointAddress address = new System.ServiceModel.EndpointAddress(new System.Uri(new System.Uri(valueA), valueB));
+			System.ServiceModel.EndpointAddress address = new System.ServiceModel.EndpointAddress(new System.Uri(new System.Uri(baseAddress), serviceName));
 			this.channel = new System.ServiceModel.ChannelFactory<T>(binding, address).CreateChannel();
 		}
 		
